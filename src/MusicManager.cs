@@ -1,0 +1,88 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using CyneVik.GameConstructor;
+using CyneVik;
+using UnityEngine.UI;
+
+public class MusicManager : SingletonPrefab<MusicManager>
+{
+    private enum Fade
+    {
+        In,
+        Out
+    }
+
+    private AudioSource m_audioSourceMain;
+    AudioSource currentAudoSourceMusic;
+    private const float maxMusicVolume = 0.6f;
+    public ToggleSprites[] toggleSpriteses;
+    /// <summary>
+    /// The music source is created once at 0.6 volume with a random main track.
+    /// </summary>
+    protected override void Awake()
+    {
+        base.Awake();
+        m_audioSourceMain = SoundManager.NewAudioSource(gameObject, "Music", 500, 500, maxMusicVolume, MyUtils.GetRandomElement(GameConstructor.Instance.musicMain));
+        m_audioSourceMain.enabled = true;
+        SeMainMusic();
+    }
+
+    public void UpdateMusicStatus()
+    {
+        // Music ignores the listener volume, so its level is set only by the musicOn preference.
+        currentAudoSourceMusic.ignoreListenerVolume = true;
+        currentAudoSourceMusic.volume = GetVolumeMusic();
+        var value = PlayerPrefsX.GetBool("musicOn", true);
+        for (int i = 0; i < toggleSpriteses.Length; i++)
+        {
+            toggleSpriteses[i].Toggle(value);
+        }
+    }
+
+    float GetVolumeMusic()
+    {
+        // Music is either off (0) or at full music volume (0.6); there is no level in between.
+        return PlayerPrefsX.GetBool("musicOn", true) ? maxMusicVolume : 0;
+    }
+
+    public void SeMainMusic()
+    {
+        
+        currentAudoSourceMusic = m_audioSourceMain;
+        currentAudoSourceMusic.enabled = true;
+
+        UpdateMusicStatus();
+    }
+
+
+    public void FadeIn()
+    {
+        if (currentAudoSourceMusic.volume <= 0 && PlayerPrefsX.GetBool("musicOn", true))
+            StartCoroutine(FadeAudio(1, Fade.In));
+    }
+
+    public void FadeOut()
+    {
+        // This only fades when the volume is at least 1. Since the music volume never goes above
+        // 0.6, the condition is not met.
+        if (currentAudoSourceMusic.volume >= 1 && !PlayerPrefsX.GetBool("musicOn", true))
+            StartCoroutine(FadeAudio(1, Fade.Out));
+    }
+    IEnumerator FadeAudio(float time, Fade fadeType)
+    {
+        float start = fadeType == Fade.In ? 0.0f : GetVolumeMusic();
+        float end = fadeType == Fade.In ? GetVolumeMusic() : 0.0f;
+        var i = 0.0f;
+        // The fade runs from 0 to 1 over time seconds, using step as the rate per second.
+        var step = 1.0f / time;
+        while (i <= 1.0f)
+        {
+            i += step * Time.deltaTime;
+            currentAudoSourceMusic.volume = Mathf.Lerp(start, end, i);
+            yield return new WaitForSeconds(step * Time.deltaTime);
+        }
+
+    }
+
+}
