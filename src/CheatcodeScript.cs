@@ -1,5 +1,4 @@
 using UnityEngine;
-using CyneVik.LaunchGames;
 using CyneVik.Utils;
 
 public class CheatcodeScript : MonoBehaviour

@@ -206,9 +206,6 @@ public class GameplayManager : Singleton<GameplayManager>
     {
         var selectedWorld = PlayerPrefsX.GetInt("selectedWorld", 0);
         var selectedLevel = PlayerPrefsX.GetInt("selectedLevel", 0);
-        // The analytics id packs world and level together, e.g. world 2 and level 7 give 207.
-        // Levels 100 and above would run into the next world's ids.
-        GameAnalytics.OnLevelStart(selectedWorld * 100 + selectedLevel);
         Time.timeScale = 1;
         gameState = GameState.Playing;
         DOTween.Restart("LevelsOut");
@@ -356,7 +353,7 @@ public class GameplayManager : Singleton<GameplayManager>
 
     /// <summary>
     /// Only tiles still on the board are dealt among their own points, so the layout keeps its
-    /// shape. The initial shuffle from LoadSelectedLevel also costs time.
+    /// shape. The initial shuffle from LoadSelectedLevel passes false, so it costs no time.
     /// </summary>
     public void ShuffleBlocks(bool spendTime = true)
     {
@@ -469,6 +466,9 @@ public class GameplayManager : Singleton<GameplayManager>
         levelContainer.ClearChildTransforms();
         var selectedWorld = PlayerPrefsX.GetInt("selectedWorld", 0);
         var selectedLevel = PlayerPrefsX.GetInt("selectedLevel", 0);
+        // Every loaded level is started in analytics. The id packs world and level together, e.g.
+        // world 2 and level 7 give 207. Levels 100 and above would run into the next world's ids.
+        GameAnalytics.OnLevelStart(selectedWorld * 100 + selectedLevel);
         // The level index is clamped inside GetLevelPrefab, so an out-of-range saved level still
         // loads a prefab.
         var levelBlockPrefab = Instantiate(LevelManager.Instance.GetLevelPrefab(selectedWorld, selectedLevel), Vector3.zero, Quaternion.identity);
@@ -478,7 +478,7 @@ public class GameplayManager : Singleton<GameplayManager>
         // prefab has been created.
         InitBlocks();
         timerStars.StartTimer();
-        ShuffleBlocks();
+        ShuffleBlocks(false);
         // Each level starts with highlighting on, whatever the toggle showed before.
         ToggleHightLings(true);
         AdManager.Instance.ShowFull();

@@ -140,12 +140,11 @@ public class LevelManager : Singleton<LevelManager>
                     selectedWorld = (int)WorldDifficult.Hard;
                 }
                 break;
-            // Past the end of the last world, the level becomes the level count, which is not a
-            // valid level index.
+            // Past the end of the last world, the level stays on the last level.
             default:
                 if (selectedLevel >= totalLevelOnWorld)
                 {
-                    selectedLevel = totalLevelOnWorld;
+                    selectedLevel = totalLevelOnWorld - 1;
                     selectedWorld = (int)WorldDifficult.Hard;
                 }
                 break;

@@ -64,9 +64,8 @@ public class MusicManager : SingletonPrefab<MusicManager>
 
     public void FadeOut()
     {
-        // This only fades when the volume is at least 1. Since the music volume never goes above
-        // 0.6, the condition is not met.
-        if (currentAudoSourceMusic.volume >= 1 && !PlayerPrefsX.GetBool("musicOn", true))
+        // Fades only when the music is on at its full volume.
+        if (currentAudoSourceMusic.volume >= maxMusicVolume && PlayerPrefsX.GetBool("musicOn", true))
             StartCoroutine(FadeAudio(1, Fade.Out));
     }
     IEnumerator FadeAudio(float time, Fade fadeType)

@@ -373,9 +373,6 @@ namespace CyneVik
                 else {
                     canvases [i].renderMode = RenderMode.WorldSpace;
                 }
-                // Runs after the branches above, so every canvas always ends up as
-                // ScreenSpaceOverlay whatever mode was saved.
-                canvases [i].renderMode = RenderMode.ScreenSpaceOverlay;
             }
         }
     }

@@ -1,7 +1,6 @@
 using GooglePlayGames;
 
 using GooglePlayGames.BasicApi;
-using GooglePlayGames.BasicApi.SavedGame;
 
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
