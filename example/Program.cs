@@ -23,7 +23,14 @@ public static partial class Host
         string line;
         while (!PlayerLoop.quit && (line = Console.ReadLine()) != null)
         {
-            Command(line);
+            try
+            {
+                Command(line);
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+            {
+                Console.WriteLine("cannot do that: " + e.Message);
+            }
             Print();
         }
         if (!PlayerLoop.quit) Application.Quit();

@@ -204,8 +204,6 @@ public class GameplayManager : Singleton<GameplayManager>
 
     public void OpenInGamePanel()
     {
-        var selectedWorld = PlayerPrefsX.GetInt("selectedWorld", 0);
-        var selectedLevel = PlayerPrefsX.GetInt("selectedLevel", 0);
         Time.timeScale = 1;
         gameState = GameState.Playing;
         DOTween.Restart("LevelsOut");

@@ -261,9 +261,8 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1, minDistance = 1, maxDistance = 500;
         public bool loop, ignoreListenerVolume;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; Record(clip); }
+        public void Play() => Record(clip);
         public void PlayOneShot(AudioClip oneShot) => Record(oneShot);
         static void Record(AudioClip c) { played.Add(c.name); Console.WriteLine("[sound] " + c.name); }
     }

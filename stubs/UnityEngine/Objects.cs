@@ -57,8 +57,9 @@ namespace UnityEngine
         {
             if (obj is GameObject go)
             {
-                go.transform.SetParent(null, false);
                 foreach (var g in go.Subtree()) { g.destroyed = true; GameObject.all.Remove(g); foreach (var c in g.components) c.destroyed = true; }
+                go.transform.parent0?.children.Remove(go.transform);
+                go.transform.parent0 = null;
             }
             else if (obj is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; }
         }
@@ -90,7 +91,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
         internal IEnumerable<GameObject> Subtree() =>
@@ -313,10 +313,10 @@ namespace UnityEngine
         {
             foreach (var r in routines.ToArray())
             {
-                if (!isActiveAndEnabled || r.handle.done) return;
+                if (!isActiveAndEnabled) return;
+                if (r.handle.done) continue;
                 var ready = r.wait is WaitForSeconds ? Time.time >= r.until
-                    : r.wait is WWW www ? www.isDone
-                    : r.wait is Coroutine c ? c.done : true;
+                    : r.wait is WWW www ? www.isDone : true;
                 if (ready) Step(r);
             }
         }
