@@ -245,7 +245,7 @@ namespace UnityEngine
         internal bool isActiveAndEnabled => isEnabled && !destroyed && gameObject.activeInHierarchy;
     }
 
-    public class Coroutine { internal bool done; }
+    public class Coroutine { }
 
     public class MonoBehaviour : Behaviour
     {
@@ -257,7 +257,6 @@ namespace UnityEngine
             public IEnumerator e;
             public object wait;
             public float until;
-            public Coroutine handle = new Coroutine();
         }
 
         internal void Wake()
@@ -266,12 +265,12 @@ namespace UnityEngine
             if (enabled && !destroyed) Call("OnEnable");
         }
 
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         // Finds a script message by name as Unity does: private ones too, the most derived one first.
         internal void Call(string method, params object[] args)
         {
-            var key = (GetType(), method);
+            var key = (GetType(), method, args.Length);
             if (!methods.TryGetValue(key, out var m))
             {
                 for (var t = GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -289,22 +288,18 @@ namespace UnityEngine
             var r = new Routine { e = routine };
             routines.Add(r);
             Step(r);
-            return r.handle;
+            return new Coroutine();
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (var r in routines) r.handle.done = true;
-            routines.Clear();
-        }
+        public void StopAllCoroutines() => routines.Clear();
 
         void Step(Routine r)
         {
             try
             {
-                if (!r.e.MoveNext()) { r.handle.done = true; routines.Remove(r); return; }
+                if (!r.e.MoveNext()) { routines.Remove(r); return; }
             }
-            catch (Exception e) { Debug.LogException(e); r.handle.done = true; routines.Remove(r); return; }
+            catch (Exception e) { Debug.LogException(e); routines.Remove(r); return; }
             r.wait = r.e.Current;
             if (r.wait is WaitForSeconds w) r.until = Time.time + w.seconds;
         }
@@ -314,7 +309,7 @@ namespace UnityEngine
             foreach (var r in routines.ToArray())
             {
                 if (!isActiveAndEnabled) return;
-                if (r.handle.done) continue;
+                if (!routines.Contains(r)) continue;
                 var ready = r.wait is WaitForSeconds ? Time.time >= r.until
                     : r.wait is WWW www ? www.isDone : true;
                 if (ready) Step(r);
