@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's services (UnityEngine): input fed by the host, screen, application, log,
-// saved prefs kept in memory, JSON, web requests, physics raycasts on box colliders, cameras, audio, IMGUI,
-// the social platform hook and scene events. Nothing is drawn or played: what would show is printed.
+// saved prefs kept in PlayerPrefs.json in the current folder, JSON, web requests, physics raycasts on box
+// colliders, cameras, audio, IMGUI, the social platform hook and scene events. Nothing is drawn or played:
+// what would show is printed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,7 +62,7 @@ namespace UnityEngine
         public static readonly List<string> openedUrls = new List<string>();
 
         public static void OpenURL(string url) { openedUrls.Add(url); Console.WriteLine("[url] " + url); }
-        public static void Quit() => PlayerLoop.Quit();
+        public static void Quit() { PlayerLoop.Quit(); PlayerPrefs.Save(); }
         internal static void Log(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
         internal static void ResetListeners() => logMessageReceived = null;
     }
@@ -81,13 +82,17 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        const string File = "PlayerPrefs.json";
+        static Dictionary<string, object> saved;
+        static Dictionary<string, object> values => saved ??= !System.IO.File.Exists(File) ? new Dictionary<string, object>()
+            : JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(System.IO.File.ReadAllText(File))
+                .ToDictionary(p => p.Key, p => p.Value.ValueKind == JsonValueKind.Number ? (object)p.Value.GetInt32() : p.Value.GetString());
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => values[key] = value;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) => values[key] = value;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void Save() { }
+        public static void Save() => System.IO.File.WriteAllText(File, JsonSerializer.Serialize(values));
         public static void DeleteAll() => values.Clear();
     }
 
