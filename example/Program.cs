@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using CyneVik.Mahjong;
+using CyneVik.RemoteConfigUtils;
 
 /// <summary>
 /// The host that Unity would be: it loads the scene, turns typed commands into a player's input, runs the
@@ -107,11 +108,14 @@ public static partial class Host
                 OneSignal.Open(words.Length > 1 ? new Dictionary<string, object> { { "reward", arg } } : new Dictionary<string, object>());
                 PlayerLoop.Frame();
                 break;
+            case "setting":
+                Console.WriteLine(arg + " = " + RemoteConfig.GetString(arg));
+                break;
             case "quit":
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: click NAME, level N, tap N, mouse X Y, drag DX DY, key NAME, toggle highlight|music, wait SECONDS, push [REWARD], quit");
+                Console.WriteLine("commands: click NAME, level N, tap N, mouse X Y, drag DX DY, key NAME, toggle highlight|music, wait SECONDS, push [REWARD], setting NAME, quit");
                 break;
         }
     }

@@ -104,9 +104,8 @@ namespace UnityEngine
 
     public class WWW
     {
-        readonly Task request;
+        internal readonly Task request;
         public string text, error;
-        public bool isDone => request.IsCompleted;
 
         public WWW(string url)
         {

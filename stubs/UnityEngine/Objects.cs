@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's object model and player loop (UnityEngine): scene objects, components,
 // script messages found by name, coroutines, and the frame loop that the host (example/) drives.
-// Destroy takes effect at once rather than at the end of the frame.
+// Destroy takes effect at once rather than at the end of the frame. Frames run as fast as they can, but a
+// frame in which a coroutine waits for a web request lasts up to its frame time of real time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -311,7 +312,7 @@ namespace UnityEngine
                 if (!isActiveAndEnabled) return;
                 if (!routines.Contains(r)) continue;
                 var ready = r.wait is WaitForSeconds ? Time.time >= r.until
-                    : r.wait is WWW www ? www.isDone : true;
+                    : r.wait is WWW www ? www.request.Wait(TimeSpan.FromSeconds(PlayerLoop.FrameTime)) : true;
                 if (ready) Step(r);
             }
         }
