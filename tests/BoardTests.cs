@@ -85,9 +85,7 @@ public class BoardTests : Play
         Assert.False(Board[4].IsSelected);
         Tap(Board[1]);
         Assert.Equal("blocked block", AudioSource.played.Last());
-        var match = FreePair(true);
-        Tap(match[0]);
-        Tap(match[1]);
+        var match = RemovePair();
         Assert.All(match, b => Assert.False(b.OnBoard));
 
         var tile = Free()[0];
@@ -101,12 +99,8 @@ public class BoardTests : Play
     public void UndoBringsBackTheNewestPairFirst()
     {
         StartLevel(0, 1);
-        var first = FreePair(true);
-        Tap(first[0]);
-        Tap(first[1]);
-        var second = FreePair(true);
-        Tap(second[0]);
-        Tap(second[1]);
+        var first = RemovePair();
+        var second = RemovePair();
 
         Do("click undo", "wait 1.1");
         Assert.All(second, b =>
@@ -125,9 +119,7 @@ public class BoardTests : Play
     public void ShuffleDealsTheTilesLeftAmongTheirOwnPoints()
     {
         StartLevel(0, 1);
-        var removed = FreePair(true);
-        Tap(removed[0]);
-        Tap(removed[1]);
+        var removed = RemovePair();
         var left = Board.Where(b => b.OnBoard).ToArray();
         var before = left.ToDictionary(b => b, b => b.blockPoint);
         Tap(Free()[0]);

@@ -65,9 +65,11 @@ public abstract class Play
         throw new Exception("no pair");
     }
 
-    protected static void RemovePair()
+    protected static Block[] RemovePair()
     {
-        foreach (var block in FreePair(true)) Tap(block);
+        var pair = FreePair(true);
+        foreach (var block in pair) Tap(block);
+        return pair;
     }
 
     protected static void ClearBoard()
