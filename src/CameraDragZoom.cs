@@ -110,7 +110,7 @@ public class CameraDragZoom : Singleton<CameraDragZoom>
             }
             //Set Start Position and Update limits
             startPosCamera = new Vector3(centerFocused.x, centerFocused.y, centerFocused.z + maxHeight);
-            UpdateStartLimits(centerFocused.z + maxHeight);
+            UpdateStartLimits(-maxHeight);
         }
 
     }
@@ -169,10 +169,8 @@ public class CameraDragZoom : Singleton<CameraDragZoom>
 
         upperLeftLimit = new Vector3(startPosCamera.x - frustrumWidth / 2, startPosCamera.y + frustrumHeight / 2, startPosCamera.z);
         downRightLimit = new Vector3(startPosCamera.x + frustrumWidth / 2, startPosCamera.y - frustrumHeight / 2, startPosCamera.z);
-        // The corners are crossed here, so BoundaryMax holds the smaller x and y and BoundaryMin
-        // the larger ones.
-        mobileTouchCamera.BoundaryMax = new Vector2(upperLeftLimit.x, downRightLimit.y);
-        mobileTouchCamera.BoundaryMin = new Vector2(downRightLimit.x, upperLeftLimit.y);
+        mobileTouchCamera.BoundaryMax = new Vector2(downRightLimit.x, upperLeftLimit.y);
+        mobileTouchCamera.BoundaryMin = new Vector2(upperLeftLimit.x, downRightLimit.y);
     }
 
     private Vector2 getWorldPoint (Vector2 screenPoint)

@@ -502,6 +502,10 @@ public class GameplayManager : Singleton<GameplayManager>
             {
                 allBlocks[i].UpdateCanSelectedStatus(isHighlightingMode);
             }
+            foreach (var block in blocksSelected)
+            {
+                block.SetSelected(false, isHighlightingMode);
+            }
             blocksSelected.Clear();
         }
     }

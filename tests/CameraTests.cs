@@ -37,6 +37,8 @@ public class CameraTests : Play
         Do("drag 100000 100000");
         Assert.Equal(new Vector3(touch.BoundaryMin.x, touch.BoundaryMin.y, start.z), camera.transform.position);
         Assert.True(touch.BoundaryMin.x < start.x && start.x < touch.BoundaryMax.x);
+        // The limits span the widest view at the camera's distance from the tiles' nearest face.
+        Assert.Equal(2 * 80 * Mathf.Tan(32.5f * Mathf.Deg2Rad), touch.BoundaryMax.y - touch.BoundaryMin.y, 3);
 
         Do("click zoomout", "click zoomout", "click zoomout");
         Assert.True(touch.enabled);

@@ -86,6 +86,10 @@ public class ServicesTests : Play
         Assert.Equal(7, RemoteConfig.GetInt("bonusTime"));
         Do("wait 1");
         Assert.Equal("hello", RemoteConfig.GetString("greeting"));
+
+        PlayerPrefs.SetString("remoteConfigDataJson", "{\"data\": [");
+        Host.Build();
+        Assert.Equal(3, RemoteConfig.GetInt("bonusTime", 3));
     }
 
     [Fact]

@@ -102,7 +102,7 @@ namespace UnityEngine
             string.IsNullOrEmpty(json) ? default : JsonSerializer.Deserialize<T>(json, new JsonSerializerOptions { IncludeFields = true });
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         internal readonly Task request;
         public string text, error;
@@ -123,6 +123,8 @@ namespace UnityEngine
                 catch (Exception e) { error = e.Message; }
             });
         }
+
+        public void Dispose() => request.Dispose();
     }
 
     public static class SystemInfo

@@ -76,7 +76,7 @@ namespace CyneVik.RemoteConfigUtils
         {
             var jsonString = PlayerPrefs.GetString("remoteConfigDataJson");
             Log("Data from cache\n" + jsonString);
-            data = FetchResponse.FromJSON(jsonString);
+            data = FetchResponse.FromJSON(jsonString) ?? new Dictionary<string, string>();
         }
 
         void SaveToCache(string jsonString)
@@ -128,6 +128,7 @@ namespace CyneVik.RemoteConfigUtils
             {
                 Log(fetchRequest.error);
             }
+            fetchRequest.Dispose();
 
         }
 

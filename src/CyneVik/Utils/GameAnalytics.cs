@@ -13,14 +13,14 @@ namespace CyneVik.Utils
         /// Names OnLevelCustomEvent may not use because OnLevelStart and the OnLevel* methods send
         /// them as level event types.
         /// </summary>
-        private static string[] FORBIDDEN_LEVEL_EVENT_NAMES = { "start", "fail", "restart", "finish" };
+        private static string[] FORBIDDEN_LEVEL_EVENT_NAMES = { "start", "fail", "restart", "finish", "quit" };
         /// <summary>
         /// Event names this class sends itself; OnCustomEvent rejects them so custom events stay
         /// separate from built-in ones.
         /// </summary>
         private static string[] FORBIDDEN_EVENT_NAMES = {
         "Exception", "Session finish", "Session start", "Fps",
-        "Level", "Scene loaded", "Screen", "Buy item", "Device info", "Button"
+        "Level", "Scene loaded", "Screen", "Buy item", "Device info", "Button", "Ad start"
     };
 
 
