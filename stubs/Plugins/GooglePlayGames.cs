@@ -41,11 +41,10 @@ namespace GooglePlayGames
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) => Instance = new PlayGamesPlatform();
         public static PlayGamesPlatform Activate() { Social.Active = Instance; return Instance; }
 
-        bool Report<T>(Dictionary<string, T> store, string id, T value, Action<bool> callback)
+        void Report<T>(Dictionary<string, T> store, string id, T value, Action<bool> callback)
         {
             if (user.authenticated) store[id] = value;
             callback(user.authenticated);
-            return user.authenticated;
         }
 
         public void ReportScore(long score, string board, Action<bool> callback) => Report(scores, board, score, callback);
