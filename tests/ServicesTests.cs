@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
-using System.Threading;
 using CyneVik.RemoteConfigUtils;
 using CyneVik.Utils;
 using GooglePlayGames;
@@ -70,11 +69,7 @@ public class ServicesTests : Play
         var server = RemoteSettingsServer.Start(port, file);
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
 
-        for (int i = 0; i < 500 && RemoteConfig.GetInt("bonusTime") != 7; i++)
-        {
-            PlayerLoop.Frame();
-            Thread.Sleep(10);
-        }
+        for (int i = 0; i < 500 && RemoteConfig.GetInt("bonusTime") != 7; i++) PlayerLoop.Frame();
         Assert.Equal(7, RemoteConfig.GetInt("bonusTime"));
         Assert.Equal(1.5f, RemoteConfig.GetFloat("speed"));
         Assert.Equal("hello", RemoteConfig.GetString("greeting"));
