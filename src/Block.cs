@@ -190,12 +190,12 @@ public class Block : MonoBehaviour
 			GameplayManager.Instance.layerBlock);
 
 
-		var topCheck = !hitCheckRay1 && !hitCheckRay2;
+		var leftCheck = !hitCheckRay1 && !hitCheckRay2;
 		var rightCheck = !hitCheckRay3 && !hitCheckRay4;
 		var frontCheck = !hitCheckRay5 && !hitCheckRay6 && !hitCheckRay7 && !hitCheckRay8;
 		// Selectable only when all four front probes are clear and either the left pair or the
 		// right pair of side probes is clear.
-		CanSelected = frontCheck && (topCheck || rightCheck);
+		CanSelected = frontCheck && (leftCheck || rightCheck);
 
 		//Neighbors
 		neighbors = new List<Block>();

@@ -425,26 +425,26 @@ public class GameplayManager : Singleton<GameplayManager>
             || RectTransformUtility.RectangleContainsScreenPoint(zoomIn, Input.mousePosition)) return;
         if (hit.collider != null && hit.collider.GetComponent<Block>())
         {
-            var temp = hit.collider.GetComponent<Block>();
-            if (temp.CanSelected)
+            var lastClickBlock = hit.collider.GetComponent<Block>();
+            if (lastClickBlock.CanSelected)
             {
-                if (blocksSelected.Contains(temp))
+                if (blocksSelected.Contains(lastClickBlock))
                 {
-                    temp.SetSelected(false, isHighlightingMode);
-                    blocksSelected.Remove(temp);
+                    lastClickBlock.SetSelected(false, isHighlightingMode);
+                    blocksSelected.Remove(lastClickBlock);
                     SoundManager.Instance.PlayClickBlockSound();
                 }
                 else
                 {
-                    temp.SetSelected(true, isHighlightingMode);
-                    blocksSelected.Add(temp);
+                    lastClickBlock.SetSelected(true, isHighlightingMode);
+                    blocksSelected.Add(lastClickBlock);
                     CheckBlocksSelected();
                 }
             }
             else
             {
                 SoundManager.Instance.PlayUnmovedClickSound();
-                temp.ShakeNeighbord();
+                lastClickBlock.ShakeNeighbord();
             }
         }
     }
@@ -571,14 +571,14 @@ public class GameplayManager : Singleton<GameplayManager>
             block.UpdateCanSelectedStatus(isHighlightingMode);
         }
     }
-    void InstantiateBlock(GameObject prefabBlock, BlockPoint spawnBlockPoints)
+    void InstantiateBlock(GameObject prefabBlock, BlockPoint spawnBlockPoint)
     {
         GameObject go = Instantiate(prefabBlock, Vector3.zero, Quaternion.identity);
-        go.transform.SetParent(spawnBlockPoints.transform, false);
-        var temp = go.GetComponent<Block>();
-        temp.blockPoint = spawnBlockPoints;
-        temp.OnBoard = true;
-        allBlocks.Add(temp);
+        go.transform.SetParent(spawnBlockPoint.transform, false);
+        var block = go.GetComponent<Block>();
+        block.blockPoint = spawnBlockPoint;
+        block.OnBoard = true;
+        allBlocks.Add(block);
     }
     void InitLevelItems()
     {

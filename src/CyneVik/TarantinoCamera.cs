@@ -236,15 +236,15 @@ namespace CyneVik
 
         void HandleControlMovement()
         {
-            float moveRight = 0;
+            float moveUp = 0;
 
             // Space raises and C lowers along world up; if both are held C wins because it is
             // checked second.
             if (Input.GetKey(KeyCode.Space)) {
-                moveRight = moveSpeed;
+                moveUp = moveSpeed;
             }
             if (Input.GetKey(KeyCode.C)) {
-                moveRight = -moveSpeed;
+                moveUp = -moveSpeed;
             }
 
             if (Input.GetKey(KeyCode.LeftArrow)) {
@@ -281,12 +281,12 @@ namespace CyneVik
                 moveForward = -moveSpeed;
             }
 
-            moveRight *= _speedBoostShiftCurrent * _speedBoostCtrlCurrent;
+            moveUp *= _speedBoostShiftCurrent * _speedBoostCtrlCurrent;
             moveHorizontal *= _speedBoostShiftCurrent * _speedBoostCtrlCurrent;
             moveForward *= _speedBoostShiftCurrent * _speedBoostCtrlCurrent;
 
             // Forward and right follow the camera's orientation; vertical motion uses world up.
-            transform.position += transform.forward * moveForward + transform.right * moveHorizontal + Vector3.up * moveRight;
+            transform.position += transform.forward * moveForward + transform.right * moveHorizontal + Vector3.up * moveUp;
         }
 
         /// <summary>
