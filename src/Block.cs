@@ -231,9 +231,9 @@ public class Block : MonoBehaviour
 	/// Call this after UpdateCanSelectedStatus, since neighbors stays null until that has run at
 	/// least once.
 	/// </summary>
-	public void ShakeNeighbord ()
+	public void ShakeNeighbors ()
 	{
-		foreach (var nei in neighbors)
-			nei.transform.DOShakePosition(0.5f, new Vector3(1, 1, 0), 12, 20, false);
+		foreach (var neighbor in neighbors)
+			neighbor.transform.DOShakePosition(0.5f, new Vector3(1, 1, 0), 12, 20, false);
 	}
 }

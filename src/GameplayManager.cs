@@ -142,7 +142,7 @@ public class GameplayManager : Singleton<GameplayManager>
                 else
                 {
                     SoundManager.Instance.PlayUnmovedClickSound();
-                    lastClickBlock.ShakeNeighbord();
+                    lastClickBlock.ShakeNeighbors();
                 }
             }
         }
@@ -339,14 +339,14 @@ public class GameplayManager : Singleton<GameplayManager>
 
     }
 
-    public void ToggleHightLings(bool value)
+    public void ToggleHighlights(bool value)
     {
         isHighlightingMode = value;
         foreach (var blockItem in allBlocks)
         {
             blockItem.UpdateMaterialBlock(isHighlightingMode);
         }
-        UpdateHightlightStatus();
+        UpdateHighlightStatus();
     }
 
     /// <summary>
@@ -444,12 +444,12 @@ public class GameplayManager : Singleton<GameplayManager>
             else
             {
                 SoundManager.Instance.PlayUnmovedClickSound();
-                lastClickBlock.ShakeNeighbord();
+                lastClickBlock.ShakeNeighbors();
             }
         }
     }
 
-    public void UpdateHightlightStatus()
+    public void UpdateHighlightStatus()
     {
         for (int i = 0; i < highlightUpdaters.Length; i++)
         {
@@ -478,7 +478,7 @@ public class GameplayManager : Singleton<GameplayManager>
         timerStars.StartTimer();
         ShuffleBlocks(false);
         // Each level starts with highlighting on, whatever the toggle showed before.
-        ToggleHightLings(true);
+        ToggleHighlights(true);
         AdManager.Instance.ShowFull();
     }
 

@@ -13,7 +13,7 @@ public class HighlightUpdater : MonoBehaviour {
         // Each change of the toggle updates every tile's material and plays a click sound.
         toggle.onValueChanged.AddListener((isOn) =>
         {
-            GameplayManager.Instance.ToggleHightLings(isOn);
+            GameplayManager.Instance.ToggleHighlights(isOn);
             SoundManager.Instance.PlayMenuClickSound();
         });
     }

@@ -14,7 +14,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
     }
 
     private AudioSource m_audioSourceMain;
-    AudioSource currentAudoSourceMusic;
+    AudioSource currentAudioSourceMusic;
     private const float maxMusicVolume = 0.6f;
     public ToggleSprites[] toggleSpriteses;
     /// <summary>
@@ -25,14 +25,14 @@ public class MusicManager : SingletonPrefab<MusicManager>
         base.Awake();
         m_audioSourceMain = SoundManager.NewAudioSource(gameObject, "Music", 500, 500, maxMusicVolume, MyUtils.GetRandomElement(GameConstructor.Instance.musicMain));
         m_audioSourceMain.enabled = true;
-        SeMainMusic();
+        SetMainMusic();
     }
 
     public void UpdateMusicStatus()
     {
         // Music ignores the listener volume, so its level is set only by the musicOn preference.
-        currentAudoSourceMusic.ignoreListenerVolume = true;
-        currentAudoSourceMusic.volume = GetVolumeMusic();
+        currentAudioSourceMusic.ignoreListenerVolume = true;
+        currentAudioSourceMusic.volume = GetVolumeMusic();
         var value = PlayerPrefsX.GetBool("musicOn", true);
         for (int i = 0; i < toggleSpriteses.Length; i++)
         {
@@ -46,11 +46,11 @@ public class MusicManager : SingletonPrefab<MusicManager>
         return PlayerPrefsX.GetBool("musicOn", true) ? maxMusicVolume : 0;
     }
 
-    public void SeMainMusic()
+    public void SetMainMusic()
     {
         
-        currentAudoSourceMusic = m_audioSourceMain;
-        currentAudoSourceMusic.enabled = true;
+        currentAudioSourceMusic = m_audioSourceMain;
+        currentAudioSourceMusic.enabled = true;
 
         UpdateMusicStatus();
     }
@@ -58,14 +58,14 @@ public class MusicManager : SingletonPrefab<MusicManager>
 
     public void FadeIn()
     {
-        if (currentAudoSourceMusic.volume <= 0 && PlayerPrefsX.GetBool("musicOn", true))
+        if (currentAudioSourceMusic.volume <= 0 && PlayerPrefsX.GetBool("musicOn", true))
             StartCoroutine(FadeAudio(1, Fade.In));
     }
 
     public void FadeOut()
     {
         // Fades only when the music is on at its full volume.
-        if (currentAudoSourceMusic.volume >= maxMusicVolume && PlayerPrefsX.GetBool("musicOn", true))
+        if (currentAudioSourceMusic.volume >= maxMusicVolume && PlayerPrefsX.GetBool("musicOn", true))
             StartCoroutine(FadeAudio(1, Fade.Out));
     }
     IEnumerator FadeAudio(float time, Fade fadeType)
@@ -78,7 +78,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
         while (i <= 1.0f)
         {
             i += step * Time.deltaTime;
-            currentAudoSourceMusic.volume = Mathf.Lerp(start, end, i);
+            currentAudioSourceMusic.volume = Mathf.Lerp(start, end, i);
             yield return new WaitForSeconds(step * Time.deltaTime);
         }
 

@@ -313,7 +313,7 @@ namespace CyneVik
         /// Flips both cameras, so it must be called exactly once per Enable and once per Disable to
         /// keep only one active.
         /// </summary>
-        void SwithCamera()
+        void SwitchCamera()
         {
             gameCamera.enabled = !gameCamera.enabled;
             camera.enabled = !camera.enabled;
@@ -333,13 +333,13 @@ namespace CyneVik
             // Time is frozen on entry and reset to 1 on exit, regardless of the scale the game had
             // before.
             Time.timeScale = 0;
-            SwithCamera ();
+            SwitchCamera ();
         }
 
         void Disable()
         {
             enabled = false;
-            SwithCamera ();
+            SwitchCamera ();
             Time.timeScale = 1;
             ShowCanvas ();
         }
