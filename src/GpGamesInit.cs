@@ -13,7 +13,7 @@ public class GpGamesInit : MonoBehaviour
     {
         // The on-screen button is drawn in every build at fixed pixel coordinates.
         if (GUI.Button(new Rect(100, 100, 500, 100), "Show achiev")) {
-            CyneVik.Utils.GpGames.ShowAchievementsUI();
+            GpGames.ShowAchievementsUI();
         }
         
     }

@@ -117,7 +117,7 @@ public class LevelManager : Singleton<LevelManager>
     void ClampLevels(ref int selectedLevel, ref int selectedWorld)
     {
         var totalLevelOnWorld = levelsWorld[selectedWorld].levelPrefabs.Length;
-        switch (((WorldDifficult)selectedWorld))
+        switch ((WorldDifficult)selectedWorld)
         {
             case WorldDifficult.Kinddle:
                 if (selectedLevel >= totalLevelOnWorld)

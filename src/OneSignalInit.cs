@@ -7,7 +7,7 @@ public class OneSignalInit : MonoBehaviour
 {
     private void Start()
     {
-        OneSignal.StartInit(SingletonPrefab<GameConstructor>.Instance.oneSignalAppId).HandleNotificationOpened(HandleNotificationOpened).EndInit();
+        OneSignal.StartInit(GameConstructor.Instance.oneSignalAppId).HandleNotificationOpened(HandleNotificationOpened).EndInit();
 
         OneSignal.SendTag("bundleId", Application.bundleIdentifier);
     }
@@ -15,7 +15,6 @@ public class OneSignalInit : MonoBehaviour
     public static void HandleNotificationOpened (OSNotificationOpenedResult result)
     {
         // This is the notification the user tapped on to open the app.
-        var payload = result.notification.payload;
         Dictionary<string, object> additionalData = result.notification.payload.additionalData;
         
         if (additionalData != null)
@@ -23,7 +22,7 @@ public class OneSignalInit : MonoBehaviour
             if (additionalData.ContainsKey("reward"))
             {
                 var rewardVarName = additionalData["reward"];
-                SingletonPrefab<GameConstructor>.Instance.gameObject.SendMessage("OnPushReward", rewardVarName);
+                GameConstructor.Instance.gameObject.SendMessage("OnPushReward", rewardVarName);
            
             }
         }

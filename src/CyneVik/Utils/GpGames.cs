@@ -29,7 +29,7 @@ namespace CyneVik.Utils
         /// Sets up and activates the Play Games platform before signing in. Each callback is
         /// optional and runs only for its own outcome.
         /// </summary>
-        public static void Auth(GpGames.MyCallback callbackSuccess = null, GpGames.MyCallback callbackError = null)
+        public static void Auth(MyCallback callbackSuccess = null, MyCallback callbackError = null)
         {
             var config = new PlayGamesClientConfiguration.Builder().Build();
             PlayGamesPlatform.InitializeInstance(config);
